@@ -136,11 +136,9 @@ namespace CalbeTia.Core.Repository
         public virtual Specification<T> ApplyOrderBy(string propName)
         {
             var exp = ParameterExpression.Parameter(typeof(T), "t");
-            // Builds t => typeof(T).GetProperty(propName).GetValue(t), so the property is looked
-            // up by reflection. An unknown name makes GetProperty return null, which fails when
-            // the key is evaluated, and the query provider may not be able to translate this to
-            // SQL.
-            var exp1 = Expression.Lambda<System.Func<T, object>>(Expression.Call(Expression.Call(Expression.Constant(typeof(T), typeof(System.Type)), typeof(System.Type).GetMethod("GetProperty", new System.Type[] { typeof(string) }), Expression.Property(Expression.Constant(new { propName = propName }), "propName")), typeof(System.Reflection.PropertyInfo).GetMethod("GetValue", new System.Type[] { typeof(object) }), Expression.Convert(exp, typeof(object))), exp);
+            // Builds t => (object)t.PropName, looking the property up by its exact name, so an
+            // unknown name fails here and a query provider can translate the key.
+            var exp1 = Expression.Lambda<System.Func<T, object>>(Expression.Convert(Expression.Property(exp, typeof(T).GetProperty(propName)), typeof(object)), exp);
             OrderBy = exp1;
             return this;
         }
@@ -154,9 +152,9 @@ namespace CalbeTia.Core.Repository
         public virtual Specification<T> ApplyOrderByDescending(string propName)
         {
             var exp = ParameterExpression.Parameter(typeof(T), "t");
-            // Same reflection key as the ascending variant; OrderBy is left as it was, so both may
+            // Same property key as the ascending variant; OrderBy is left as it was, so both may
             // be set at once.
-            var exp1 = Expression.Lambda<System.Func<T, object>>(Expression.Call(Expression.Call(Expression.Constant(typeof(T), typeof(System.Type)), typeof(System.Type).GetMethod("GetProperty", new System.Type[] { typeof(string) }), Expression.Property(Expression.Constant(new { propName = propName }), "propName")), typeof(System.Reflection.PropertyInfo).GetMethod("GetValue", new System.Type[] { typeof(object) }), Expression.Convert(exp, typeof(object))), exp);
+            var exp1 = Expression.Lambda<System.Func<T, object>>(Expression.Convert(Expression.Property(exp, typeof(T).GetProperty(propName)), typeof(object)), exp);
             OrderByDescending = exp1;
             return this;
         }

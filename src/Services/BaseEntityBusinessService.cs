@@ -91,9 +91,10 @@ namespace CalbeTia.Core.Services
             {
                 try
                 {
-                    // The property is looked up by name through reflection inside the expression,
-                    // so an unknown name gives a null PropertyInfo at evaluation time.
-                    Expression<Func<TBaseEntity, object>> expr = be => typeof(TBaseEntity).GetProperty(orderBy).GetValue(be);
+                    // The property is looked up by its exact name while the key is built, so an
+                    // unknown name fails here and not when the query runs.
+                    var be = Expression.Parameter(typeof(TBaseEntity), "be");
+                    Expression<Func<TBaseEntity, object>> expr = Expression.Lambda<Func<TBaseEntity, object>>(Expression.Convert(Expression.Property(be, typeof(TBaseEntity).GetProperty(orderBy)), typeof(object)), be);
                     if (asc)
                         pageSpec.ApplyOrderBy(expr);
                     else

@@ -88,7 +88,8 @@ namespace CalbeTia.Core.Services
             {
                 try
                 {
-                    Expression<Func<TBaseEntity, object>> expr = be => typeof(TBaseEntity).GetProperty(orderBy).GetValue(be);
+                    var be = Expression.Parameter(typeof(TBaseEntity), "be");
+                    Expression<Func<TBaseEntity, object>> expr = Expression.Lambda<Func<TBaseEntity, object>>(Expression.Convert(Expression.Property(be, typeof(TBaseEntity).GetProperty(orderBy)), typeof(object)), be);
                     if (asc)
                         pageSpec.ApplyOrderBy(expr);
                     else

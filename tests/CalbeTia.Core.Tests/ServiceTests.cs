@@ -96,6 +96,7 @@ namespace CalbeTia.Core.Tests
             Assert.Equal(4, all);
             Assert.Equal(new[] { "B1", "A4", "A3", "A1" }, byCodeDesc.Select(i => i.Code));
             Assert.Equal(new[] { "A1", "A3", "A4", "B1" }, byCode.Select(i => i.Code));
+            await Assert.ThrowsAsync<Exception>(() => service.LoadAsync(null, 1, 10, "code"));
         }
     }
 
@@ -140,6 +141,7 @@ namespace CalbeTia.Core.Tests
 
             Assert.Equal(2, total);
             Assert.Equal("C1", Assert.Single(page).Code);
+            await Assert.ThrowsAsync<Exception>(() => service.LoadAsync("C", 1, 1, "code"));
         }
     }
 

@@ -1,3 +1,4 @@
+using System;
 using CalbeTia.Core.Repository;
 using System.Linq;
 using Xunit;
@@ -69,6 +70,8 @@ namespace CalbeTia.Core.Tests
 
             Assert.Equal(new[] { 1, 2, 3, 4 }, Orders.OrderBy(spec.OrderBy.Compile()).Select(o => o.Number));
             Assert.Equal(new[] { 4, 3, 2, 1 }, Orders.OrderByDescending(spec.OrderByDescending.Compile()).Select(o => o.Number));
+            Assert.Throws<ArgumentNullException>(() => spec.ApplyOrderBy("number"));
+            Assert.Throws<ArgumentNullException>(() => spec.ApplyOrderByDescending("number"));
         }
 
         [Fact]
