@@ -93,12 +93,10 @@ namespace CalbeTia.Core.Services
                 {
                     // The property is looked up by its exact name while the key is built, so an
                     // unknown name fails here and not when the query runs.
-                    var be = Expression.Parameter(typeof(TBaseEntity), "be");
-                    Expression<Func<TBaseEntity, object>> expr = Expression.Lambda<Func<TBaseEntity, object>>(Expression.Convert(Expression.Property(be, typeof(TBaseEntity).GetProperty(orderBy)), typeof(object)), be);
                     if (asc)
-                        pageSpec.ApplyOrderBy(expr);
+                        pageSpec.ApplyOrderBy(orderBy);
                     else
-                        pageSpec.ApplyOrderByDescending(expr);
+                        pageSpec.ApplyOrderByDescending(orderBy);
 
                 }
                 catch

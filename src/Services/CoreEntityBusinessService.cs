@@ -88,12 +88,10 @@ namespace CalbeTia.Core.Services
             {
                 try
                 {
-                    var be = Expression.Parameter(typeof(TBaseEntity), "be");
-                    Expression<Func<TBaseEntity, object>> expr = Expression.Lambda<Func<TBaseEntity, object>>(Expression.Convert(Expression.Property(be, typeof(TBaseEntity).GetProperty(orderBy)), typeof(object)), be);
                     if (asc)
-                        pageSpec.ApplyOrderBy(expr);
+                        pageSpec.ApplyOrderBy(orderBy);
                     else
-                        pageSpec.ApplyOrderByDescending(expr);
+                        pageSpec.ApplyOrderByDescending(orderBy);
 
                 }
                 catch

@@ -1,5 +1,5 @@
-using System;
 using CalbeTia.Core.Repository;
+using System;
 using System.Linq;
 using Xunit;
 
