@@ -97,8 +97,7 @@ namespace CalbeTia.Core.Repository
         public virtual Specification<T> AddIncludes<TProperty>(System.Func<IncludeAggregator<T>, IIncludeQuery<T, TProperty>> includeGenerator)
         {
             // Only the resulting path strings are kept; the aggregator itself is discarded.
-            IIncludeQuery<T, TProperty> Q = includeGenerator(new IncludeAggregator<T>());
-            IncludeStrings.AddRange(Q.Paths);
+            IncludeStrings.AddRange(includeGenerator(new IncludeAggregator<T>()).Paths);
             return this;
         }
 
@@ -135,11 +134,10 @@ namespace CalbeTia.Core.Repository
 
         public virtual Specification<T> ApplyOrderBy(string propName)
         {
-            var exp = ParameterExpression.Parameter(typeof(T), "t");
+            var exp = Expression.Parameter(typeof(T), "t");
             // Builds t => (object)t.PropName, looking the property up by its exact name, so an
             // unknown name fails here and a query provider can translate the key.
-            var exp1 = Expression.Lambda<System.Func<T, object>>(Expression.Convert(Expression.Property(exp, typeof(T).GetProperty(propName)), typeof(object)), exp);
-            OrderBy = exp1;
+            OrderBy = Expression.Lambda<System.Func<T, object>>(Expression.Convert(Expression.Property(exp, typeof(T).GetProperty(propName)), typeof(object)), exp);
             return this;
         }
 
@@ -151,11 +149,10 @@ namespace CalbeTia.Core.Repository
 
         public virtual Specification<T> ApplyOrderByDescending(string propName)
         {
-            var exp = ParameterExpression.Parameter(typeof(T), "t");
+            var exp = Expression.Parameter(typeof(T), "t");
             // Same property key as the ascending variant; OrderBy is left as it was, so both may
             // be set at once.
-            var exp1 = Expression.Lambda<System.Func<T, object>>(Expression.Convert(Expression.Property(exp, typeof(T).GetProperty(propName)), typeof(object)), exp);
-            OrderByDescending = exp1;
+            OrderByDescending = Expression.Lambda<System.Func<T, object>>(Expression.Convert(Expression.Property(exp, typeof(T).GetProperty(propName)), typeof(object)), exp);
             return this;
         }
 
