@@ -96,8 +96,8 @@ namespace CalbeTia.Core.Services
         public virtual async Task<(int totalCount,IReadOnlyList<T> entities)> LoadAsync(ISpecification < T > countSpec, ISpecification < T > pageSpec)
         {
             int count = await CountAsync(countSpec);
-            IReadOnlyList< T > customers = await this.ListAsync(pageSpec);
-            return (count, customers);
+            IReadOnlyList< T > entities = await this.ListAsync(pageSpec);
+            return (count, entities);
         }
         #endregion
 
