@@ -44,7 +44,7 @@ namespace CalbeTia.Core
                 throw new ArgumentNullException(nameof(newEntity));
             // RecordingTime and any property marked NoVision are left out of both the initial
             // snapshot and the change list.
-            var properties = typeof(TEntity).GetProperties(BindingFlags.Instance | BindingFlags.Public).Where<PropertyInfo>(prop => prop.Name != "RecordingTime").Where(prop=>prop.GetCustomAttribute<NoVisionAttribute>()==null );
+            var properties = typeof(TEntity).GetProperties(BindingFlags.Instance | BindingFlags.Public).Where(prop => prop.Name != "RecordingTime").Where(prop=>prop.GetCustomAttribute<NoVisionAttribute>()==null );
 
             // With no previous entity every remaining property is recorded as an initial value,
             // including null ones.
@@ -70,14 +70,12 @@ namespace CalbeTia.Core
                     // instead.
                     if (oldValue == null && newValue != null)
                     {
-                        Revision.RevisionItem item = new Revision.RevisionItem { FiledName = prop.Name, OldFieldValue = oldValue, NewFiledValue = newValue, Description = $"null -> {newValue}" };
-                        changes.Add(item);
+                        changes.Add(new Revision.RevisionItem { FiledName = prop.Name, OldFieldValue = oldValue, NewFiledValue = newValue, Description = $"null -> {newValue}" });
 
                     }
                     else if (!(oldValue).Equals(newValue))
                     {
-                        Revision.RevisionItem item = new Revision.RevisionItem { FiledName = prop.Name, OldFieldValue = oldValue, NewFiledValue = newValue, Description = $"{oldValue} -> {newValue}" };
-                        changes.Add(item);
+                        changes.Add(new Revision.RevisionItem { FiledName = prop.Name, OldFieldValue = oldValue, NewFiledValue = newValue, Description = $"{oldValue} -> {newValue}" });
                     }
 
                 }
