@@ -6,24 +6,24 @@ using CalbeTia.Core.Entities;
 using CalbeTia.Core.Repository;
 namespace CalbeTia.Core.Services
 {
-    public class CoreEntityBusinessService<TBaseEntity>: BusinessService<TBaseEntity> where TBaseEntity: CoreEntity
+    public class CoreEntityBusinessService<TCoreEntity>: BusinessService<TCoreEntity> where TCoreEntity: CoreEntity
     {
         protected ICurrentUserIdProvider UserIdProvider { get; }
 
-        public CoreEntityBusinessService(IAsyncRepository<TBaseEntity> repo, ICurrentUserIdProvider userIdProvider) : base(repo)
+        public CoreEntityBusinessService(IAsyncRepository<TCoreEntity> repo, ICurrentUserIdProvider userIdProvider) : base(repo)
         {
 
             this.UserIdProvider = userIdProvider;
         }
         public virtual async Task<bool> HasCodeAsync(string code)
         {
-            var spec = new Specification<TBaseEntity>(b => (b.Code == code && !b.IsDeleted));
+            var spec = new Specification<TCoreEntity>(b => (b.Code == code && !b.IsDeleted));
             return await CountAsync(spec) > 0;
         }
         /// <summary>
         /// Unlike the BaseEntity service, this sets ModityTime equal to CreateTime on insert.
         /// </summary>
-        public override async Task<OperationResult<TBaseEntity>> AddAsync(TBaseEntity obj, bool saveChanges = true)
+        public override async Task<OperationResult<TCoreEntity>> AddAsync(TCoreEntity obj, bool saveChanges = true)
         {
             if (String.IsNullOrEmpty(obj.Id))
             {
@@ -38,7 +38,7 @@ namespace CalbeTia.Core.Services
 
             return await base.AddAsync(obj, saveChanges);
         }
-        public override async Task<OperationResult<TBaseEntity>> UpdateAsync(TBaseEntity obj, bool saveChanges = true)
+        public override async Task<OperationResult<TCoreEntity>> UpdateAsync(TCoreEntity obj, bool saveChanges = true)
         {
             obj.ModityTime = DateTime.Now;
 
@@ -51,7 +51,7 @@ namespace CalbeTia.Core.Services
         /// Soft delete: the row is flagged and saved through the base UpdateAsync, so ModityTime
         /// and ModityUserId stay unchanged.
         /// </summary>
-        public async Task<OperationResult<TBaseEntity>> DeleteAsync(TBaseEntity obj, bool saveChanges = true)
+        public async Task<OperationResult<TCoreEntity>> DeleteAsync(TCoreEntity obj, bool saveChanges = true)
         {
             obj.DeleteUserId = this.UserIdProvider.GetUserId();
 
@@ -60,11 +60,11 @@ namespace CalbeTia.Core.Services
 
             return await base.UpdateAsync(obj, saveChanges);
         }
-        protected virtual Specification<TBaseEntity> BuildContainsKeySpecification(string key)
+        protected virtual Specification<TCoreEntity> BuildContainsKeySpecification(string key)
         {
             // Only records not flagged deleted are returned; a non-empty key further limits them
             // to codes containing it.
-            Specification<TBaseEntity> spec = new Specification<TBaseEntity>(b => (b.IsDeleted == false));
+            Specification<TCoreEntity> spec = new Specification<TCoreEntity>(b => (b.IsDeleted == false));
             if (!string.IsNullOrEmpty(key))
                 spec.CombineCritia(b => b.Code.Contains(key));
             return spec;
@@ -73,7 +73,7 @@ namespace CalbeTia.Core.Services
         /// Same paging and sorting rules as the BaseEntity service: 1-based pageNum, with
         /// CreateTime as the default order.
         /// </summary>
-        public virtual async Task<(int totalCount, IReadOnlyList<TBaseEntity> entities)> LoadAsync(string key, int pageNum, int pageSize, string orderBy = null, bool asc = true)
+        public virtual async Task<(int totalCount, IReadOnlyList<TCoreEntity> entities)> LoadAsync(string key, int pageNum, int pageSize, string orderBy = null, bool asc = true)
         {
             var filterSpec = BuildContainsKeySpecification(key);
             var pageSpec = filterSpec.New();
