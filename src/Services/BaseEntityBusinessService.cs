@@ -2,7 +2,6 @@ using CalbeTia.Core.Entities;
 using CalbeTia.Core.Repository;
 using System;
 using System.Collections.Generic;
-using System.Linq.Expressions;
 using System.Threading.Tasks;
 
 namespace CalbeTia.Core.Services

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq.Expressions;
 using System.Threading.Tasks;
 using CalbeTia.Core.Entities;
 using CalbeTia.Core.Repository;
